@@ -25,9 +25,8 @@ public class KeyGenerator : MonoBehaviour
 
     public void getNextKey()
     {
-        // currentKey never wraps, so both strings need at least currentKey + 1 characters or
-        // indexing throws.
-        currentKey++;
+        // After the last pair the key goes on from the first pair.
+        currentKey = (currentKey + 1) % firstLetters.Length;
         currentFirstLetter = firstLetters[currentKey];
         currentSecondLetter = secondLetters[currentKey];
         StartCoroutine(animateKeyChange());
