@@ -76,7 +76,7 @@ public static class Program
             string view = describe(o);
             if (view.Length > 0)
             {
-                now[o] = path(o) + view;
+                now[o] = view;
             }
         }
         foreach (GameObject gone in shown.Keys.Except(now.Keys))
@@ -87,7 +87,7 @@ public static class Program
         {
             if (!shown.TryGetValue(line.Key, out string before) || before != line.Value)
             {
-                Debug.Log(line.Value);
+                Debug.Log(path(line.Key) + line.Value);
             }
         }
         shown = now;
