@@ -322,8 +322,8 @@ public static class Program
         meter.totalTensionTime = 60;
         meter.ObjectToRotate = make("needle", o.transform);
         meter.ObjectToRotate.AddComponent<MeshRenderer>();
-        meter.minRotation = 0;
-        meter.maxRotation = 90;
+        meter.minRotation = 10;
+        meter.maxRotation = 100;
         meter.rotationSpeed = 2;
         return o;
     }

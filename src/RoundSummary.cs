@@ -29,6 +29,7 @@ public class RoundSummary : MonoBehaviour
         updateSummary();
         if (!showingSummary)
         {
+            StopAllCoroutines();
             StartCoroutine(showRoutine());
             showingSummary = true;
         }
@@ -38,6 +39,8 @@ public class RoundSummary : MonoBehaviour
     public void hideSummary()
     {
         folderAnimator.SetInteger("Opened", 0);
+        // Stops a show still waiting or sliding, so the two never pull at once.
+        StopAllCoroutines();
         StartCoroutine(hideRoutine());
     }
 

@@ -31,7 +31,7 @@ public class TensionMeter : MonoBehaviour
 
         ObjectToRotate.transform.localRotation = Quaternion.Euler(Vector3.MoveTowards
             (currentRot, new Vector3
-            (Mathf.Clamp(maxRotation * currentTension,minRotation, maxRotation), currentRot.y, currentRot.z), rotationSpeed));
+            (Mathf.Clamp(minRotation + totalRotation * currentTension,minRotation, maxRotation), currentRot.y, currentRot.z), rotationSpeed));
     }
 
     public void releaseTension(float tension)

@@ -41,8 +41,8 @@ public class gameController : MonoBehaviour
     private bool leftCombo, rightCombo;
     public float comboWindow;
     /// <summary>
-    /// Starts above zero, so the first combo hit keeps 1.0 as its start. Only after a finished
-    /// combo resets it to 0 does the next hit stamp Time.time.
+    /// The time of a combo's first hit. A hit after a finished combo reset it to 0, or after
+    /// comboWindow has run out, stamps Time.time and starts a new combo.
     /// </summary>
     private float comboStart = 1.0f;
 
@@ -154,9 +154,9 @@ public class gameController : MonoBehaviour
         tapeTensionLeft = leftTensionMeter.GetComponent<TensionMeter>().currentTension;
         tapeTensionRight = rightTensionMeter.GetComponent<TensionMeter>().currentTension;
 
-        // The alarm sounds while either meter is at 0.7 or more. It stops only when both are
-        // below.
-        if(tapeTensionLeft >= 0.7f || tapeTensionRight >= 0.7f)
+        // The alarm sounds while either meter is at 0.7 or more, until the round is over and
+        // gameOver shows the end-of-round keys. It stops only when both are below.
+        if((tapeTensionLeft >= 0.7f || tapeTensionRight >= 0.7f) && !MappeButtonz.gameObject.activeSelf)
         {
             if (!tapeAlarmSFX.isPlaying)
             {
@@ -292,9 +292,11 @@ public class gameController : MonoBehaviour
         }
         else
         {
-            if(comboStart <= 0.0f)
+            if(comboStart <= 0.0f || Time.time > comboStart + comboWindow)
             {
                 comboStart = Time.time;
+                leftCombo = false;
+                rightCombo = false;
             }
 
             // Each side is marked when its hit lands on the key letter. The combo needs both
@@ -310,7 +312,7 @@ public class gameController : MonoBehaviour
                 rightCombo = true;
             }
             
-            if(leftCombo && rightCombo && comboStart < Time.time + comboWindow)
+            if(leftCombo && rightCombo && Time.time <= comboStart + comboWindow)
             {
                 combos++;
                 comboLetterEvent();

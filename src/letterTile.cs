@@ -80,11 +80,12 @@ public class letterTile : MonoBehaviour
         if(highlighted)
         {
             highlighted = false;
+            currentColor = normalColor;
         }
         else
         {
             highlighted = true;
+            currentColor = highlightColor;
         }
-        currentColor = highlightColor;
     }
 }

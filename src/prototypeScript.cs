@@ -160,11 +160,10 @@ public class prototypeScript : MonoBehaviour
 
     private void fastForwardSpool()
     {
-        // nextFastForward starts at 0 and only grows by one interval per step. After idle time it
-        // lags Time.time, so the tapes step on every frame until it catches up.
+        // One step, then the next one fastForwardIntervall later while space is held.
         if (Time.time > nextFastForward)
         {
-            nextFastForward += fastForwardIntervall;
+            nextFastForward = Time.time + fastForwardIntervall;
 
             FindObjectOfType<gameController>().spoolingEvent();
 

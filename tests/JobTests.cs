@@ -65,7 +65,7 @@ public class JobTests
         play("");
         for (int i = 0; i < 400 && !done(); i++)
         {
-            play("Space", "");
+            play("Space", "6");
         }
     }
 
@@ -164,7 +164,7 @@ public class JobTests
         Assert.Equal(0, tapes.getLeftPos());
         Assert.True(left.currentTension > before + 0.09f);
         play("10");
-        Assert.Equal(90 * left.currentTension, left.ObjectToRotate.transform.localRotation.eulerAngles.x, 0.1f);
+        Assert.Equal(10 + 90 * left.currentTension, left.ObjectToRotate.transform.localRotation.eulerAngles.x, 0.1f);
     }
 
     [Fact]
@@ -176,7 +176,7 @@ public class JobTests
         meter(game.rightTensionMeter).currentTension = 0.5f;
 
         string spooled = play("Space " + letter(tapes, true), "Space", "Space");
-        Assert.InRange(tapes.getLeftPos(), 1, 3);
+        Assert.Equal(1, tapes.getLeftPos());
         Assert.Equal(tapes.getLeftPos(), tapes.getRightPos());
         Assert.Equal(0, game.lettersHit + game.lettersMissed);
         Assert.True(meter(game.leftTensionMeter).currentTension < 0.46f && meter(game.rightTensionMeter).currentTension < 0.46f);
@@ -206,6 +206,9 @@ public class JobTests
         Assert.Equal("", key.firstLetter.text);
         play("16");
         Assert.Equal(tapes.letterPairLeft[1] + " " + tapes.letterPairRight[1], key.firstLetter.text + " " + key.secondLetter.text);
+        spoolUntil(() => tapes.getLeftPos() == 10);
+        play(letter(tapes, true), "40", letter(tapes, false));
+        Assert.Equal(1, game.combos);
 
         play("LeftControl", "", "LeftControl", "");
         Assert.Equal(3, key.currentKey);
@@ -225,7 +228,7 @@ public class JobTests
         float before = left.currentTension;
         play("30");
         Assert.Equal(1 / 60f, left.currentTension - before, 0.001f);
-        Assert.Equal(90 * left.currentTension, left.ObjectToRotate.transform.localRotation.eulerAngles.x, 0.1f);
+        Assert.Equal(10 + 90 * left.currentTension, left.ObjectToRotate.transform.localRotation.eulerAngles.x, 0.1f);
 
         left.currentTension = 0.69f;
         Assert.DoesNotContain("sound tapeAlarmSFX", play(""));
@@ -387,6 +390,9 @@ public class JobTests
         Assert.True(tapes.enabled);
         spoolUntil(() => !tapes.enabled);
         Assert.Equal(39, tapes.getLeftPos());
+        RoundSummary summary = find<RoundSummary>();
+        Assert.DoesNotContain("Opened=10", play("UpArrow", "60"));
+        Assert.True(summary.transform.position == summary.hiddenPosition);
 
         play("R", "");
         tapes = find<prototypeScript>();
