@@ -39,12 +39,12 @@ public class prototypeScript : MonoBehaviour
 
     public GameObject tapeLeft; //A variable to connect the script to the tape roll object
     public GameObject tapeRight; //A variable to connect the script to the tape roll object
-    int leftPos = new int(); //The starting pos of the tape tiles
-    int rightPos = new int(); //The starting pos of the tape tiles
+    int leftPos = 0; //The starting pos of the tape tiles
+    int rightPos = 0; //The starting pos of the tape tiles
 
     [Header("Smoothing")]
     float leftYTarget; //The y target of the left tape, which global y will be mixed with the local y to smooth the animation
-    float rightYtarget; //The y target of the right tape, which global y will be mixed with the local y to smooth the animation
+    float rightYTarget; //The y target of the right tape, which global y will be mixed with the local y to smooth the animation
     [Range(0, 1)] //How much should animation be smoothed?
     public float smoothAmount;
 
@@ -68,7 +68,7 @@ public class prototypeScript : MonoBehaviour
             // Integer division happens before rounding, so the spacing is floored. With 10 letters
             // and 3 pairs the step is 3, picking indices 0, 3 and 6. numberOfLetterPairs must be
             // above zero and no larger than the string length.
-            int pair = Mathf.RoundToInt((leftString.Length/numberOfLetterPairs * (i))); //Pairs are spread evenly along the string. Total / pairs * i
+            int pair = Mathf.RoundToInt(leftString.Length/numberOfLetterPairs * i); //Pairs are spread evenly along the string. Total / pairs * i
 
             letterPairLeft += leftString[pair];
             letterPairRight += rightString[pair];
@@ -174,21 +174,21 @@ public class prototypeScript : MonoBehaviour
         }
     }
 
-    void spawnTile(Vector3 pos, string a, string b)
+    void spawnTile(Vector3 pos, string letter, string side)
     {
         // Created without a parent and reparented below, so the world position given here becomes
         // the tile's starting spot. Every tile's y is overwritten by the update methods on the
         // next frame.
         GameObject tile = Instantiate(tilePrefab, pos, Quaternion.identity, null);
-        tile.GetComponent<letterTile>().setLetter(a);
+        tile.GetComponent<letterTile>().setLetter(letter);
 
         tile.transform.localScale = tileScale;
 
-        if (b == "l")
+        if (side == "l")
         {
             tile.transform.parent = leftTapeContainer.transform;
         }
-        if (b == "r")
+        if (side == "r")
         {
             tile.transform.parent = rightTapeContainer.transform;
         }
@@ -201,7 +201,7 @@ public class prototypeScript : MonoBehaviour
 
     void updateRightYTarget()
     {
-        rightYtarget += stepLength;
+        rightYTarget += stepLength;
     }
 
     void updateRightTape()
@@ -211,7 +211,7 @@ public class prototypeScript : MonoBehaviour
         {
             // Exponential smoothing toward the slot's target, where slot k sits at target minus k
             // steps. With smoothAmount 0.8, a tile at 0 heading for 1 reaches 0.2 after one frame.
-            child.localPosition = new Vector3(child.localPosition.x, (smoothAmount * child.localPosition.y) + (1-smoothAmount)*(rightYtarget - childPos * stepLength), child.localPosition.z);
+            child.localPosition = new Vector3(child.localPosition.x, (smoothAmount * child.localPosition.y) + (1-smoothAmount)*(rightYTarget - childPos * stepLength), child.localPosition.z);
             childPos++;
         }
     }
@@ -372,20 +372,16 @@ public class prototypeScript : MonoBehaviour
     /// </summary>
     public float getLeftProgress() //Returns the remaining share of the tape
     {
-        int progress = leftString.Length - leftPos;
+        int remaining = leftString.Length - leftPos;
 
-        float percentage = (float)progress / (float)leftString.Length;
-
-        return percentage;
+        return (float)remaining / leftString.Length;
     }
 
     public float getRightProgress() //Returns the remaining share of the tape
     {
-        int progress = rightString.Length - rightPos;
+        int remaining = rightString.Length - rightPos;
 
-        float percentage = (float)progress / (float)rightString.Length;
-
-        return percentage;
+        return (float)remaining / rightString.Length;
     }
 
 }
