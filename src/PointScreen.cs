@@ -37,9 +37,9 @@ public class PointScreen : MonoBehaviour
         currentPointDisplay = Mathf.SmoothDamp(currentPointDisplay, points, ref currentVelocity, smoothTime);
 
         int roundedPoints =Mathf.RoundToInt(currentPointDisplay);
-        string o = roundedPoints.ToString("000000");
+        string digits = roundedPoints.ToString("000000");
 
-        pointString = o[0].ToString() + space + o[1].ToString() + space + o[2].ToString() + space + o[3].ToString() + space + o[4].ToString() + space + o[5].ToString();
+        pointString = digits[0].ToString() + space + digits[1].ToString() + space + digits[2].ToString() + space + digits[3].ToString() + space + digits[4].ToString() + space + digits[5].ToString();
         pointField.text = pointString;
 
 

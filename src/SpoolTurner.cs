@@ -55,10 +55,10 @@ public class SpoolTurner : MonoBehaviour
             stepForward();
         }
 
-        Vector3 currentrotation = spoolToTurn.transform.localRotation.eulerAngles;
+        Vector3 currentRotation = spoolToTurn.transform.localRotation.eulerAngles;
 
         // Lerps a fixed fraction per frame, so the turn speed depends on frame rate. At
         // smoothAmount 1 the spool snaps straight to the target.
-        spoolToTurn.transform.localEulerAngles = new Vector3(currentrotation.x, Mathf.LerpAngle(currentrotation.y,targetRotation, smoothAmount), currentrotation.z);
+        spoolToTurn.transform.localEulerAngles = new Vector3(currentRotation.x, Mathf.LerpAngle(currentRotation.y,targetRotation, smoothAmount), currentRotation.z);
     }
 }

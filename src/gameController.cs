@@ -265,7 +265,7 @@ public class gameController : MonoBehaviour
         return false;
     }
 
-    public void normalLetterEvent(string s)
+    public void normalLetterEvent(string side)
     {
         // Must run before addScore so the multiplier reflects this hit.
         checkForTiming();
@@ -276,14 +276,14 @@ public class gameController : MonoBehaviour
             rightCombo = false;
             lettersHit++;
             // Only "l" and "r" score; any other value still counts in lettersHit.
-            if (s == "l")
+            if (side == "l")
             {
 
                 addScore(normalLetterScore);
                 leftTensionMeter.GetComponent<TensionMeter>().releaseTension(tensionEasingNormalLetter);
                 correctSFXleft.Play();
             }
-            if (s == "r")
+            if (side == "r")
             {
                 addScore(normalLetterScore);
                 rightTensionMeter.GetComponent<TensionMeter>().releaseTension(tensionEasingNormalLetter);
@@ -301,12 +301,12 @@ public class gameController : MonoBehaviour
 
             // Each side is marked when its hit lands on the key letter. The combo needs both
             // sides.
-            if(s == "l" && key.currentFirstLetter == leftString[leftStringPos])
+            if(side == "l" && key.currentFirstLetter == leftString[leftStringPos])
             {
                 correctSFXleft.Play();
                 leftCombo = true;
             }
-            if(s == "r" && key.currentSecondLetter ==  rightString[rightStringPos])
+            if(side == "r" && key.currentSecondLetter ==  rightString[rightStringPos])
             {
                 correctSFXright.Play();
                 rightCombo = true;
@@ -329,16 +329,16 @@ public class gameController : MonoBehaviour
         rightTensionMeter.GetComponent<TensionMeter>().releaseTension(tensionEasingNormalLetter);
     }
 
-    public void letterMiss(string s)
+    public void letterMiss(string side)
     {
         lettersMissed++;
-        if(s == "l")
+        if(side == "l")
         {
             wrongSFXleft.Play();
             // A negative release raises tension.
             leftTensionMeter.GetComponent<TensionMeter>().releaseTension(-tensionIncreaseMiss);
         }
-        if (s=="r")
+        if (side=="r")
         {
             wrongSFXright.Play();
             rightTensionMeter.GetComponent<TensionMeter>().releaseTension(-tensionIncreaseMiss);
@@ -349,17 +349,17 @@ public class gameController : MonoBehaviour
     /// The multiplier affects only score; PointScreen always gets the base amount. Example: a 10,
     /// multiplier 2 gives score +20 and screen +10.
     /// </summary>
-    public void addScore(float a)
+    public void addScore(float points)
     {
         if(!perfectHit)
         {
-            score += a;
+            score += points;
         }
         else
         {
-            score += a * timingMultiplier;
+            score += points * timingMultiplier;
         }
-        FindObjectOfType<PointScreen>().addPoints(a);
+        FindObjectOfType<PointScreen>().addPoints(points);
     }
 
 }

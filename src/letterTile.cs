@@ -57,9 +57,9 @@ public class letterTile : MonoBehaviour
     /// <summary>
     /// Only stores the letter; the text changes on the next Update.
     /// </summary>
-    public void setLetter(string a)
+    public void setLetter(string letter)
     {
-        currentLetter = a;
+        currentLetter = letter;
     }
 
     public void swapColor()
