@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job of ../shared/JOBS.md, through the scenes that example/ builds, played from frames
+/// One test for each job of the game, through the scenes that example/ builds, played from frames
 /// as the start plays them; then the rules that the jobs rest on.
 /// </summary>
 public class JobTests
