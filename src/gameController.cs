@@ -312,7 +312,7 @@ public class gameController : MonoBehaviour
                 rightCombo = true;
             }
             
-            if(leftCombo && rightCombo && Time.time <= comboStart + comboWindow)
+            if(leftCombo && rightCombo)
             {
                 combos++;
                 comboLetterEvent();
